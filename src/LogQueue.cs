@@ -74,9 +74,9 @@ namespace ZALRIMEX.ResponseLogger.WebService
                 timeIntervalToWriteToLogFile = TimeSpan.Parse("01:00:00");
             }
 			// The file name is appended straight to this path, so it must end in a separator.
-			if (!logFilePath.EndsWith("\\"))
+			if (!logFilePath.EndsWith(Path.DirectorySeparatorChar.ToString()))
 			{
-				logFilePath += "\\";
+				logFilePath += Path.DirectorySeparatorChar;
 			}
 			
 			fileSequenceNum = 0;

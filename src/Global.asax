@@ -1,0 +1,1 @@
+<%@ Application Inherits="ZALRIMEX.ResponseLogger.WebService.Global" %>
