@@ -193,13 +193,14 @@ namespace ZALRIMEX.ResponseLogger.WebService
 				}
 			
 				// Append creates the file if it does not exist.
-				FileStream fStream = new FileStream(fileNameWithPath, FileMode.Append);
-				StreamWriter sWriter = new StreamWriter(fStream);
-				foreach (Object logString in logStrings)
+				using (FileStream fStream = new FileStream(fileNameWithPath, FileMode.Append))
+				using (StreamWriter sWriter = new StreamWriter(fStream))
 				{
-					sWriter.WriteLine(logString.ToString());
+					foreach (Object logString in logStrings)
+					{
+						sWriter.WriteLine(logString.ToString());
+					}
 				}
-				sWriter.Close();
 			}
 			catch (Exception e)
 			{
