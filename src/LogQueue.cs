@@ -64,10 +64,9 @@ namespace ZALRIMEX.ResponseLogger.WebService
 
             if (ConfigurationSettings.AppSettings["TimeIntervalToWriteToLogFile"] != null)
             {
-                string n = ConfigurationSettings.AppSettings["TimeIntervalToWriteToLogFile"];
                 // The value uses TimeSpan format, e.g. "00:05:00" gives a 300,000 ms interval. The
                 // default gives 3,600,000 ms.
-                timeIntervalToWriteToLogFile = TimeSpan.Parse(n);
+                timeIntervalToWriteToLogFile = TimeSpan.Parse(ConfigurationSettings.AppSettings["TimeIntervalToWriteToLogFile"]);
             }
             else
             {
