@@ -67,9 +67,8 @@ namespace ZALRIMEX.ResponseLogger.WebService
 			try
 			{
 				//Extract the parameters from the URL.
-				String[] arr = (param).Split(EQUALS);
-				int len = arr.Length;
-				String val = arr[len - 1];
+				String[] arr = param.Split(EQUALS);
+				String val = arr[arr.Length - 1];
 
 				//Clean the String
 				val = val.TrimEnd(QUOTES, FORWARDSLASH, RIGHTANGLEBRACKET);
@@ -97,7 +96,7 @@ namespace ZALRIMEX.ResponseLogger.WebService
 		{
 			// This uses the server culture's default date format.
 			string logString = DateTime.UtcNow.ToString();
-			String[] firstArray = (arg).Split(';');
+			String[] firstArray = arg.Split(';');
 			for (int i = 0; i < firstArray.Length; i++)
 			{
 				// Only the first ':' splits a pair, so "t:12:30" logs "12:30". Pairs with no colon
@@ -126,7 +125,7 @@ namespace ZALRIMEX.ResponseLogger.WebService
 					}
 				}
 			}
-			return (logString);
+			return logString;
 		}
 	}
 }
