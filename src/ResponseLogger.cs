@@ -96,18 +96,18 @@ namespace ZALRIMEX.ResponseLogger.WebService
 		{
 			// This uses the server culture's default date format.
 			string logString = DateTime.UtcNow.ToString();
-			String[] firstArray = arg.Split(';');
-			for (int i = 0; i < firstArray.Length; i++)
+			String[] nameValuePairs = arg.Split(';');
+			for (int i = 0; i < nameValuePairs.Length; i++)
 			{
 				// Only the first ':' splits a pair, so "t:12:30" logs "12:30". Pairs with no colon
 				// or a blank value are skipped. Names are not logged, so a value's field position
 				// depends on which pairs came before it.
-				int index = firstArray[i].IndexOf(":");
+				int index = nameValuePairs[i].IndexOf(":");
 				//if ":" is not missing and the string is "name:value"
 				if (index != -1)
 				{
-					string name = firstArray[i].Substring(0,index);
-					string val = firstArray[i].Substring(index+1);
+					string name = nameValuePairs[i].Substring(0,index);
+					string val = nameValuePairs[i].Substring(index+1);
 					if (val.Trim() != "")
 					{	
 						logString = logString + LOG_DELIMITER;
